@@ -14,7 +14,8 @@ public class BossHealth : MonoBehaviour
     {
         Fly,
         Mouse,
-        Grasshoper
+        Grasshoper,
+        _sad
     }
 
     [Header("Live Properties")]

@@ -95,6 +95,7 @@ public class Frog : MonoBehaviour
     private void Dead()
     {
         _dead = true;
+        _counter._stopTimer = true;
         _deadMenu.ActiveDeadPanel();
         gameObject.SetActive(false);
     }   
