@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Cinemachine;
 using StandIn;
@@ -16,6 +17,9 @@ public static class Scenes
 {
     public const float Frame = 1f / 60;
 
+    /// <summary>The prefabs of the last scene built, by name, as a project's assets hold them.</summary>
+    public static readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
+
     public static void Register()
     {
         Host.AddScene(0, "Menu", Menu);
@@ -27,6 +31,8 @@ public static class Scenes
     {
         for (int i = 0; i < Math.Round(seconds / Frame); i++) Host.Step(Frame);
     }
+
+    static GameObject Prefab(string name) => Prefabs[name] = Host.Prefab(name);
 
     static GameObject Make(string name, float x = 0, float y = 0, string tag = "Untagged", GameObject parent = null)
     {
@@ -170,7 +176,7 @@ public static class Scenes
 
     static GameObject Effect(string name)
     {
-        var effect = Host.Prefab(name);
+        var effect = Prefab(name);
         effect.AddComponent<ParticleSystem>();
         return effect;
     }
@@ -178,7 +184,7 @@ public static class Scenes
     static GameObject FlyPrefab<TMovement>(string name, Fly.FlyType flyType, Enemy.EnemyType enemyType, bool lifeTimer = false)
         where TMovement : Component
     {
-        var fly = Host.Prefab(name);
+        var fly = Prefab(name);
         fly.tag = "Fly";
         Add<Fly>(fly, ("_flyType", flyType), ("_lifeTimer", lifeTimer), ("_lifeTime", 8f));
         Add<Enemy>(fly, ("_enemyType", enemyType), ("_deadParticle", Effect("FlyDeath")));
@@ -193,7 +199,7 @@ public static class Scenes
 
     static GameObject ShooterPrefab()
     {
-        var sting = Host.Prefab("Sting");
+        var sting = Prefab("Sting");
         sting.tag = "Sting";
         sting.AddComponent<Sting>();
         sting.AddComponent<Rigidbody2D>().gravityScale = 0;
@@ -211,7 +217,7 @@ public static class Scenes
 
     static GameObject RockFlyPrefab()
     {
-        var rock = Host.Prefab("Rock");
+        var rock = Prefab("Rock");
         rock.tag = "Rock";
         Add<Rock>(rock, ("_rockEffect", Effect("RockEffect")));
         rock.AddComponent<Rigidbody2D>().isKinematic = true;
@@ -226,7 +232,7 @@ public static class Scenes
 
     static GameObject MousePrefab()
     {
-        var mouse = Host.Prefab("Mouse");
+        var mouse = Prefab("Mouse");
         mouse.tag = "Mouse";
         var digging = Make("Digging", parent: mouse).AddComponent<ParticleSystem>();
         Add<Mouse>(mouse, ("_beast1", new Sprite()), ("_beast2", new Sprite()), ("_diggingParticle", digging));
@@ -238,7 +244,7 @@ public static class Scenes
 
     static GameObject Boss(string name, string tag, BossHealth.BossType type, float gravityScale)
     {
-        var boss = Host.Prefab(name);
+        var boss = Prefab(name);
         boss.tag = tag;
         var slider = Make("BossHealthSlider", 0, 1.5f, parent: boss).AddComponent<Slider>();
         Add<BossHealth>(boss, ("_health", 50f), ("_healthSlider", slider), ("_bossType", type), ("_flyBlink", new Material()));
