@@ -87,9 +87,14 @@ public class GameTests
         var frog = GameObject.FindGameObjectWithTag("Player");
         Scenes.Wait(1.9f);
         Assert.Equal(0, frog.transform.position.x);
-        Scenes.Wait(0.2f);
-        Assert.Equal(4, System.Math.Abs(frog.GetComponent<Rigidbody2D>().linearVelocity.x));
-        Assert.NotEqual(0, frog.transform.position.x);
+        var hops = Enumerable.Range(0, 6).Select(_ =>
+        {
+            Scenes.Wait(0.2f);
+            float side = frog.GetComponent<Rigidbody2D>().linearVelocity.x;
+            Scenes.Wait(1.8f);
+            return side;
+        }).ToList();
+        Assert.Equal(new float[] { -4, 4 }, hops.Distinct().OrderBy(side => side));
     }
 
     [Fact]
@@ -177,9 +182,11 @@ public class GameTests
         Host.Click(new Vector2(0, 2));
         Host.Step(F);
         Assert.True(Until(() => !TheFrog._frogTongue._attack, 1));
-        Spawn("PatrolFly", 0, 0.5f).GetComponent<Fly>()._minSpeed = 0;
+        var fly = Spawn("PatrolFly", 0, 0.5f).GetComponent<Fly>();
+        fly._minSpeed = fly._maxSpeed = 0;
         Scenes.Wait(0.5f);
-        Assert.Null(TheFrog._frogTongue._stuckFly);
+        Assert.True(fly != null);
+        Assert.False(fly.GetComponent<MoveToFrog>()._moveToFrog);
     }
 
     [Fact]
