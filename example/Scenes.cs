@@ -155,7 +155,7 @@ public static class Scenes
             FlyPrefab<FlyChase>("SlowFly", Fly.FlyType._slowly, Enemy.EnemyType._default), RockFlyPrefab(),
             FlyPrefab<FlyDown>("DrugFly", Fly.FlyType._drug, Enemy.EnemyType._bonus, lifeTimer: true), shooter, mouse,
         };
-        var spawner = Add<Spawner>(Make("Spawner"), ("_spawnPoints", points), ("_timeToBoss", 60f));
+        var spawner = Add<Spawner>(Make("Spawner"), ("_spawnPoints", points), ("_timeToBoss", 30f));
         Levels(spawner, "_prefabs", levelOne, levelTwo);
         Levels(spawner, "_prefabsBosses", new[] { FlyBoss(patrol, chase) }, new[] { FootBoss() });
     }

@@ -65,8 +65,17 @@ namespace UnityEngine
             }
             var component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;
-            if (component is Transform && components.Count > 0) components[0] = component;
-            else components.Add(component);
+            if (!(component is Transform) || components.Count == 0)
+            {
+                components.Add(component);
+                return component;
+            }
+            // A RectTransform takes the place of the Transform, with its parent and position.
+            Transform replaced = transform;
+            components[0] = component;
+            transform.SetParent(replaced._parent);
+            transform.localPosition = replaced.localPosition;
+            replaced.SetParent(null);
             return component;
         }
 
