@@ -40,7 +40,6 @@ public class GameTests
     static string Cause => GameObject.Find("DeathCause").GetComponent<Text>().text;
     static string Stage => GameObject.Find("GameStage").GetComponent<Text>().text;
     static bool Playing(string sound) => Host.Playing(AudioManager._instance._sounds.First(s => s.name == sound).source);
-    static object Get(object target, string field) => target.GetType().GetField(field, Any).GetValue(target);
     static void Set(object target, string field, object value) => target.GetType().GetField(field, Any).SetValue(target, value);
 
     static GameObject Spawn(string prefab, float x, float y) =>
@@ -414,20 +413,20 @@ public class GameTests
     {
         BeginQuiet();
         var boss = Spawn("FlyBoss", 0, 2);
-        var attacks = boss.GetComponent<FlyBossAttacks>();
         Host.Step(F);
         var start = boss.transform.position;
         Host.Step(F);
         Assert.NotEqual(start, boss.transform.position);
 
-        void Attack(int id) => typeof(FlyBossAttacks).GetMethod("RandomAttacks", Any).Invoke(attacks, new object[] { id });
-        Attack(1);
+        void Attack(GameObject which, int id) =>
+            typeof(FlyBossAttacks).GetMethod("RandomAttacks", Any).Invoke(which.GetComponent<FlyBossAttacks>(), new object[] { id });
+        Attack(boss, 1);
         Scenes.Wait(1.05f);
         var velocity = boss.GetComponent<Rigidbody2D>().linearVelocity;
-        Assert.Equal(12, velocity.magnitude, 2);
+        Assert.Equal(12, Vector2.Distance(velocity, new Vector2(0, 0)), 2);
         Assert.True(velocity.y < 0);
 
-        Attack(2);
+        Attack(boss, 2);
         Assert.True(Playing("Хыть"));
         Scenes.Wait(0.8f);
         Assert.Contains(Host.Objects, o => o.name == "PatrolFly(Clone)" || o.name == "ChaseFly(Clone)");
@@ -435,7 +434,7 @@ public class GameTests
         var away = Spawn("FlyBoss", 30, 2);
         Host.Step(F);
         Set(away.GetComponent<FlyBossAttacks>(), "_moveSpeed", 0f);
-        typeof(FlyBossAttacks).GetMethod("RandomAttacks", Any).Invoke(away.GetComponent<FlyBossAttacks>(), new object[] { 1 });
+        Attack(away, 1);
         Scenes.Wait(1.05f);
         Assert.Equal(new Vector2(0, 0), away.GetComponent<Rigidbody2D>().linearVelocity);
     }
