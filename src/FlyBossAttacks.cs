@@ -51,8 +51,7 @@ public class FlyBossAttacks : MonoBehaviour
     {
         if (_move == true && _bossHealth._live == true)
         {
-            // Uses fixedDeltaTime in Update, so the step size does not follow the frame time.
-            Vector2 nextPos = Vector2.MoveTowards(transform.position, movePos, Time.fixedDeltaTime * _moveSpeed);
+            Vector2 nextPos = Vector2.MoveTowards(transform.position, movePos, Time.deltaTime * _moveSpeed);
             rb.MovePosition(nextPos);
 
             if (Vector2.Distance(transform.position, movePos) < 0.1)

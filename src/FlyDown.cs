@@ -46,10 +46,8 @@ public class FlyDown : MonoBehaviour
         if (_fly._moveToFrog._moveToFrog == false)
         {
             Move();
-            if (positionStop == frogTransform)
+            if (positionStop == frogTransform && _isDashing == false)
             {
-                // This can start a new coroutine every frame while the x values match and
-                // _isDashing is true.
                 StartCoroutine(DashDown());
             }
         }

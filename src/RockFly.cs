@@ -75,6 +75,7 @@ public class RockFly : MonoBehaviour
             // Unparenting first lets the rock fall on its own, apart from the bug's movement.
             _rock.transform.SetParent(null);
             _rock.GetComponent<Rock>().Fall();
+            _rock = null;
         }
     }
 

@@ -486,7 +486,8 @@ public class GameTests
         Assert.NotEqual(0, patrol.transform.rotation.z);
         Assert.True(Vector2.Distance(chase.transform.position, TheFrog.transform.position) < chaseDistance);
         Assert.Equal(1, dive.GetComponent<Rigidbody2D>().gravityScale);
-        Assert.True(dive.GetComponent<Rigidbody2D>().linearVelocity.y < 0);
+        // One dive at a time: gravity speeds it past its dash force of 6.
+        Assert.True(dive.GetComponent<Rigidbody2D>().linearVelocity.y < -6.5f);
     }
 
     [Fact]
@@ -536,6 +537,10 @@ public class GameTests
         Assert.True(Until(() => !rock.GetComponent<Rigidbody2D>().isKinematic, 1.1f));
         Assert.True(Until(() => TheFrog == null, 1.5f));
         Assert.Equal("Сила гравитации никого не щадит", Cause);
+
+        // The next rock comes 2 s on and is dropped in turn; a dropped rock is not dropped again.
+        Assert.True(Until(() => fly.transform.childCount == 2, 3));
+        Assert.True(Until(() => fly.transform.childCount == 1, 1.1f));
     }
 
     [Fact]
