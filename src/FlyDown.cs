@@ -41,12 +41,12 @@ public class FlyDown : MonoBehaviour
     void Update()
     {
         // Compares x rounded to whole units, e.g. 3.4 and 2.6 both give 3.
-        float frogTransform = Mathf.Round(_frog.transform.position.x);
-        float positionStop = Mathf.Round(transform.position.x);
+        float frogX = Mathf.Round(_frog.transform.position.x);
+        float flyX = Mathf.Round(transform.position.x);
         if (_fly._moveToFrog._moveToFrog == false)
         {
             Move();
-            if (positionStop == frogTransform && _isDashing == false)
+            if (flyX == frogX && _isDashing == false)
             {
                 StartCoroutine(DashDown());
             }

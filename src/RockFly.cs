@@ -26,8 +26,8 @@ public class RockFly : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        float frogTransform = Mathf.Round(_frogPos.transform.position.x);
-        float positionStop = Mathf.Round(transform.position.x);
+        float frogX = Mathf.Round(_frogPos.transform.position.x);
+        float flyX = Mathf.Round(transform.position.x);
 
         if (_isMoving == true)
         {
@@ -43,7 +43,7 @@ public class RockFly : MonoBehaviour
             }
             
             // Needs a held rock, so a drop only starts once SpawnRock has made one.
-            if (positionStop == frogTransform && _rock != null)
+            if (flyX == frogX && _rock != null)
             {
                 StartCoroutine(ThrowRock());
             }
