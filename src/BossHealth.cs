@@ -50,13 +50,13 @@ public class BossHealth : MonoBehaviour
     {
         StartCoroutine(TakeDamageEffect());
         
-        Frog _hungerManager = FindObjectOfType<Frog>();
+        Frog frog = FindObjectOfType<Frog>();
         // Each hit adds 25 hunger to the frog, capped at 100.
-        _hungerManager._hungry = _hungerManager._hungry + 25;
+        frog._hungry = frog._hungry + 25;
 
-        if (_hungerManager._hungry > 100)
+        if (frog._hungry > 100)
         {
-            _hungerManager._hungry = 100;
+            frog._hungry = 100;
         }
 
         _health = _health - _damage;
