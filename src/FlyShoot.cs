@@ -109,7 +109,7 @@ public class FlyShoot : MonoBehaviour
     {
         GameObject bullet = Instantiate(_bulletPrefab, _shootPoint.position, _shootPoint.rotation);
         // The sting flies to where the crosshair locked on, not where the frog is now.
-        bullet.GetComponent<Sting>().pos = new Vector3(_cross.position.x, _cross.position.y, _cross.position.z);
+        bullet.GetComponent<Sting>().pos = _cross.position;
     }
 
     void _crossAnimate()

@@ -181,8 +181,7 @@ public class Spawner : MonoBehaviour
         Instantiate (_selectedBoss, _selectedPoint.position, Quaternion.identity);
         // This ends the loop in StartSpawn and freezes _timer.
         _stopSpawn = true;  /* Перестает спавнить мух */
-        var levelName = "БИТВА С БОССОМ!!!";
-        _levelUI.ShowStageText(levelName);
+        _levelUI.ShowStageText("БИТВА С БОССОМ!!!");
     }    
     
     /*Выбор случайной точки*/
